@@ -1,0 +1,174 @@
+using UnityEngine;
+
+public class PlayerAttack : MonoBehaviour
+{
+    [Header ("Attack Settings")]
+    [SerializeField] private float attackCooldown;
+    [SerializeField] private float range;
+    [SerializeField] private int attack1Damage;
+    [SerializeField] private int attack2Damage;
+    [SerializeField] private int attack3Damage;
+
+    [Header ("Collider Settings")]
+    [SerializeField] private BoxCollider2D boxCollider;
+    [SerializeField] private float colliderDistance;
+    [SerializeField] private LayerMask enemyLayer;
+
+    [Header ("Attack Sounds")]
+    [SerializeField] private AudioSource attack1;
+    [SerializeField] private AudioSource attack2;
+    [SerializeField] private AudioSource attack3;
+    [SerializeField] private AudioSource hitSound;
+
+    private SpriteRenderer sprite;
+    private Animator anim;
+    private PlayerMovement pMovement;
+    private enemyHealthSystem enemyHealth;
+    private int dir;
+
+    private float cooldownTimer1 = Mathf.Infinity;
+    private float cooldownTimer2 = Mathf.Infinity;
+    private float cooldownTimer3 = Mathf.Infinity;
+
+    private void Start() {
+        anim = GetComponent<Animator>();
+        pMovement = GetComponent<PlayerMovement>();
+        sprite = GetComponent<SpriteRenderer>();
+    }
+
+    private void Update() {
+
+        if (sprite.flipX)
+        {
+        dir = -1;
+        }
+
+        else {
+            dir=1;
+        }
+
+        if (pMovement.IsGrounded())
+        {
+            anim.ResetTrigger("jumpattack");
+        }
+
+        else if (!pMovement.IsGrounded())
+        {
+            anim.ResetTrigger("attack1");
+            anim.ResetTrigger("attack2");
+        }
+
+        if (anim.GetCurrentAnimatorStateInfo(0).IsName("player_attack 0") ||
+        anim.GetCurrentAnimatorStateInfo(0).IsName("player_attack 1"))
+        {
+            pMovement.enabled = false;
+        }
+        else if (pMovement.enabled == false)
+        {
+            pMovement.enabled = true;
+        }
+
+        if (Input.GetButtonDown("Fire1") && cooldownTimer1 > attackCooldown && pMovement.IsGrounded() && PauseMenu.GameIsPaused == false)
+        {
+            Attack1();
+
+            if (EnemyInSight())
+            {
+                DamageEnemy(attack1Damage);
+            }
+        }
+        if (Input.GetButtonDown("Fire2") && cooldownTimer2 > attackCooldown*2 &&  pMovement.IsGrounded() && PauseMenu.GameIsPaused == false)
+        {
+            Attack2();
+
+            if (EnemyInSight())
+            {
+                DamageEnemy(attack2Damage);
+            }
+        }
+
+        if (Input.GetButtonDown("Fire1") || Input.GetButtonDown("Fire2"))
+        {
+            if (cooldownTimer3 > attackCooldown*1.5  && !pMovement.IsGrounded() && PauseMenu.GameIsPaused == false)
+            {
+                AttackJumping();
+
+                if (EnemyInSight())
+                {
+                    DamageEnemy(attack3Damage);
+                }
+            }
+        }
+
+        cooldownTimer1 += Time.deltaTime;
+        cooldownTimer2 += Time.deltaTime;
+        cooldownTimer3 += Time.deltaTime;
+    }
+
+    private void Attack1() {
+        anim.SetTrigger("attack1");
+        anim.ResetTrigger("attack2");
+        anim.ResetTrigger("jumpattack");
+        cooldownTimer1 = 0;
+
+    }
+
+    private void Attack2() {
+        anim.SetTrigger("attack2");
+        anim.ResetTrigger("attack1");
+        anim.ResetTrigger("jumpattack");
+        cooldownTimer2 = 0;
+
+    }
+
+    private void AttackJumping() {
+        anim.SetTrigger("jumpattack");
+        anim.ResetTrigger("attack1");
+        anim.ResetTrigger("attack2");
+        cooldownTimer3 = 0;
+    }
+
+    private bool EnemyInSight() {
+        RaycastHit2D hit = Physics2D.BoxCast(boxCollider.bounds.center + transform.right * range * transform.localScale.x
+        * colliderDistance * dir,
+        new Vector2(boxCollider.bounds.size.x * range, boxCollider.bounds.size.y),0f, Vector2.left, 0,
+        enemyLayer); //Vector2.left imposto a default con 0,
+
+        if (hit.collider != null)
+        {
+            enemyHealth = hit.transform.GetComponent<enemyHealthSystem>();
+        }
+
+        return hit.collider != null;
+        }
+
+        private void OnDrawGizmos() {
+            Gizmos.color = Color.red;
+            Gizmos.DrawWireCube(boxCollider.bounds.center + transform.right * range * transform.localScale.x * colliderDistance * dir,
+             new Vector3(boxCollider.bounds.size.x * range,boxCollider.bounds.size.y));
+        }
+
+        private void DamageEnemy(int damage) {
+            if (EnemyInSight())
+            {
+                hitSound.Play();
+                enemyHealth.TakeDamage(damage);
+            }
+        }
+
+        private void playSound(int test) {
+            if (test == 1)
+            {
+                attack1.Play();
+            }
+            else if (test == 2)
+            {
+                attack2.Play();
+            }
+            else if (test == 3)
+            {
+                attack3.Play();
+            }
+        }
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Photon.Pun;
+using Photon.Realtime;
+using ExitGames.Client.Photon;
+
+public class mp_CamerController : MonoBehaviour
+{
+
+private PhotonView view;
+
+    private void Update() {
+
+        GameObject[] arr = GameObject.FindGameObjectsWithTag("Player");
+
+        foreach (GameObject singlePlayer in arr) {
+            if (PhotonView.Get(singlePlayer).IsMine) {
+                gameObject.transform.position = new Vector3(singlePlayer.transform.position.x, singlePlayer.transform.position.y, transform.position.z);
+                break;
+            }
+        }
+    }
+}
