@@ -14,7 +14,7 @@ public class HealthSystem : MonoBehaviour
     [Header ("Sound Effects")]
     [SerializeField] private AudioSource deathSoundEffect;
     [SerializeField] private AudioSource hurtSoundEffect;
-    [SerializeField] private HealthBar healthBar;
+    [SerializeField] private mp_HealthBar healthBar;
 
 
 

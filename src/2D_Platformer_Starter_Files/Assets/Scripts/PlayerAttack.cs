@@ -22,8 +22,8 @@ public class PlayerAttack : MonoBehaviour
 
     private SpriteRenderer sprite;
     private Animator anim;
-    private PlayerMovement pMovement;
-    private enemyHealthSystem enemyHealth;
+    private mp_PlayerMovement pMovement;
+    private HealthSystem enemyHealth;
     private int dir;
 
     private float cooldownTimer1 = Mathf.Infinity;
@@ -32,7 +32,7 @@ public class PlayerAttack : MonoBehaviour
 
     private void Start() {
         anim = GetComponent<Animator>();
-        pMovement = GetComponent<PlayerMovement>();
+        pMovement = GetComponent<mp_PlayerMovement>();
         sprite = GetComponent<SpriteRenderer>();
     }
 
@@ -136,7 +136,7 @@ public class PlayerAttack : MonoBehaviour
 
         if (hit.collider != null)
         {
-            enemyHealth = hit.transform.GetComponent<enemyHealthSystem>();
+            enemyHealth = hit.transform.GetComponent<HealthSystem>();
         }
 
         return hit.collider != null;

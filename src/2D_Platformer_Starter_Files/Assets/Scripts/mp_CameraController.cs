@@ -3,7 +3,7 @@ using Photon.Pun;
 using Photon.Realtime;
 using ExitGames.Client.Photon;
 
-public class mp_CamerController : MonoBehaviour
+public class mp_CameraController : MonoBehaviour
 {
 
 private PhotonView view;

@@ -26,7 +26,7 @@ public class mp_PlayerAttack : MonoBehaviour
     private SpriteRenderer sprite;
     private Animator anim;
     private mp_PlayerMovement pMovement;
-    private mp_HealthSystem enemyHealth;
+    private HealthSystem enemyHealth;
     private int dir;
 
     private PhotonView view;
@@ -148,7 +148,7 @@ public class mp_PlayerAttack : MonoBehaviour
 
         if (hit.collider != null)
         {
-            enemyHealth = hit.transform.GetComponent<mp_HealthSystem>();
+            enemyHealth = hit.transform.GetComponent<HealthSystem>();
         }
 
         return hit.collider != null;
