@@ -35,13 +35,13 @@ namespace UnityEngine
                 Input.Hold(keys);
                 Time.deltaTime = Step * Time.timeScale;
                 Time.time += Time.deltaTime;
-                foreach (var behaviour in Behaviours().Where(b => !b.started))
+                foreach (var behaviour in Behaviours().Where(b => b.enabled && !b.started))
                 {
                     behaviour.started = true;
                     Call(behaviour, "Start");
                 }
                 Physics2D.Simulate(Time.deltaTime);
-                foreach (var behaviour in Behaviours())
+                foreach (var behaviour in Behaviours().Where(b => b.enabled))
                 {
                     Call(behaviour, "Update");
                 }
@@ -78,7 +78,7 @@ namespace UnityEngine
         }
 
         static MonoBehaviour[] Behaviours() =>
-            objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
+            objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
 
         // Runs a coroutine up to its next yield
         internal static void Resume(MonoBehaviour owner, IEnumerator routine)
