@@ -100,7 +100,7 @@ public class JobTests
     }
 
     [Fact]
-    public void AttacksHurtTheEnemyAndLockMovement()
+    public void AttacksHurtTheEnemyOnceDeadAndLockMovement()
     {
         Play("1 left", "1 fire1");
         Assert.Equal(80, Health(Game.target));
@@ -114,6 +114,9 @@ public class JobTests
         Play("30", "1 jump", "2", "1 fire1");
         Assert.Equal("player_jumpattack", Anim);
         Assert.Equal(25, Health(Game.target));
+        Play("50", "1 fire2", "30", "1 fire1");
+        Assert.Equal(0, Health(Game.target));
+        Assert.Equal(1, Count("sound: enemy death"));
     }
 
     [Fact]
@@ -190,10 +193,10 @@ public class JobTests
     [Fact]
     public void FinishLoadsTheNextLevelTwoSecondsLaterOnce()
     {
-        Play("60 left jump", "20 right", "10 left", "60");
+        Play("60 left jump", "20 right", "20 left", "40");
         Assert.Equal(1, Count("sound: finish"));
         Assert.Equal("Level 1", SceneManager.GetActiveScene().name);
-        Play("10");
+        Play("20");
         Assert.Equal("Level 2", SceneManager.GetActiveScene().name);
         Assert.Equal(1, Count("loaded Level 2"));
     }
@@ -201,10 +204,12 @@ public class JobTests
     [Fact]
     public void PlatformCyclesItsWaypoints()
     {
-        Play("198");
+        Play("196");
         Assert.Equal(21, Game.platform.transform.position.x, 0.2);
-        Play("198");
+        Play("196");
         Assert.Equal(13, Game.platform.transform.position.x, 0.2);
+        Play("196");
+        Assert.Equal(21, Game.platform.transform.position.x, 0.2);
     }
 
     [Fact]
