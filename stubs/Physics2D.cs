@@ -58,8 +58,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        const float Overlapping = -0.0001f, Touching = 0.01f;
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        const float Gravity = -9.81f, Overlapping = -0.0001f, Touching = 0.01f;
         internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
@@ -92,7 +91,7 @@ namespace UnityEngine
         {
             foreach (var body in Colliders().Select(c => c.GetComponent<Rigidbody2D>()).Where(IsDynamic).Distinct().ToArray())
             {
-                body.velocity.y += gravity.y * body.gravityScale * deltaTime;
+                body.velocity.y += Gravity * body.gravityScale * deltaTime;
                 Move(body, new Vector2(body.velocity.x * deltaTime, 0));
                 Move(body, new Vector2(0, body.velocity.y * deltaTime));
             }
