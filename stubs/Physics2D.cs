@@ -66,11 +66,11 @@ namespace UnityEngine
         {
             if (ignore)
             {
-                ignored.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignored.Add(LayerPair(layer1, layer2));
             }
             else
             {
-                ignored.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignored.Remove(LayerPair(layer1, layer2));
             }
         }
 
@@ -166,8 +166,9 @@ namespace UnityEngine
 
         static bool IsDynamic(Rigidbody2D body) => body != null && body.bodyType == RigidbodyType2D.Dynamic;
 
-        static bool Collide(Collider2D a, Collider2D b) =>
-            !ignored.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
+        static bool Collide(Collider2D a, Collider2D b) => !ignored.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
+
+        static (int, int) LayerPair(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
 
         static bool Overlap(Bounds a, Bounds b, float margin) =>
             a.min.x < b.max.x + margin && b.min.x < a.max.x + margin && a.min.y < b.max.y + margin && b.min.y < a.max.y + margin;
