@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Game
 {
     const int Ground = 8, Players = 10, Enemies = 11;
-    public static GameObject player, target, remote, platform, camera;
+    public static GameObject player, target, remote, victim, platform, camera;
 
     public static void Main()
     {
@@ -26,6 +26,7 @@ public static class Game
     public static void Start()
     {
         PauseMenu.GameIsPaused = false; // as in a new play session
+        PhotonNetwork.IsMasterClient = true; // this client opened the room
         Engine.Start(("Level 1", () => Level(false)), ("Level 2", () => Level(true)));
     }
 
@@ -69,6 +70,7 @@ public static class Game
 
         target = multiplayer ? Player(-2, false, 2, true) : Enemy(-2);
         remote = multiplayer ? Player(-35, false, 1, true) : null; // the other client's copy of our player
+        victim = multiplayer ? Player(-30, false, 2, true) : null; // the target's copy on its own client
         player = Player(0, true, 1, multiplayer);
         camera = Box("Main Camera", 0, 0, 0, 0);
         camera.transform.position = new Vector3(0, 0, -10);

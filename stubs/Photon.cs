@@ -13,6 +13,11 @@ namespace Photon.Pun
 
     public struct PhotonMessageInfo { }
 
+    public enum RpcTarget { All }
+
+    // Marks the methods that an RPC may call
+    public class PunRPC : System.Attribute { }
+
     public class PhotonStream
     {
         readonly Queue<object> data;
@@ -48,9 +53,25 @@ namespace Photon.Pun
             }
             var data = new Queue<object>();
             Serialize(new PhotonStream(true, data));
-            foreach (var copy in Engine.objects.Select(PhotonView.Get).Where(v => v != null && v.ViewID == ViewID && !v.IsMine).ToArray())
+            foreach (var copy in Copies.Where(v => !v.IsMine))
             {
                 copy.Serialize(new PhotonStream(false, new Queue<object>(data)));
+            }
+        }
+
+        // Every client's copy of this view, this one included
+        PhotonView[] Copies => Engine.objects.Select(Get).Where(v => v != null && v.ViewID == ViewID).ToArray();
+
+        // Runs a [PunRPC] method on every copy of this view, on each client
+        public void RPC(string methodName, RpcTarget target, params object[] parameters)
+        {
+            foreach (var copy in Copies)
+            {
+                foreach (var script in copy.gameObject.components.OfType<MonoBehaviour>()
+                    .Where(s => s.GetType().GetMethod(methodName)?.IsDefined(typeof(PunRPC), false) == true).ToArray())
+                {
+                    Engine.Call(script, methodName, parameters);
+                }
             }
         }
 
@@ -67,6 +88,9 @@ namespace Photon.Pun
     {
         // The prefabs that PUN would load from Resources, by name
         public static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+        // Set by the host: whether this client is the room's master client
+        public static bool IsMasterClient;
 
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -137,6 +138,7 @@ public class JobTests
         Level2();
         Play("1 left", "1 fire1");
         Assert.Equal(80, Health(Game.target));
+        Assert.Equal(80, Health(Game.victim));
         Assert.Equal(100, Health(Game.player));
     }
 
@@ -228,6 +230,10 @@ public class JobTests
     [Fact]
     public void SpawnerAddsCollectiblesUntilThereAreMoreThanFive()
     {
+        PhotonNetwork.IsMasterClient = false; // another client of the room: the master client spawns
+        Play("300");
+        Assert.Equal(2, Collectibles);
+        PhotonNetwork.IsMasterClient = true;
         Play("300");
         Assert.Equal(3, Collectibles);
         Play("1200");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Photon.Pun;
 
 
 public class HealthSystem : MonoBehaviour
@@ -62,6 +63,7 @@ public class HealthSystem : MonoBehaviour
     }
 
     //Take damage function
+    [PunRPC]
     public void TakeDamage(int damage) {
 
         currentHealth = Mathf.Clamp(currentHealth - damage, 0, maxHealth);

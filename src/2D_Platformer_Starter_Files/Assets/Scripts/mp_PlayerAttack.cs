@@ -165,7 +165,7 @@ public class mp_PlayerAttack : MonoBehaviour
         if (EnemyInSight())
         {
             hitSound.Play();
-            enemyHealth.TakeDamage(damage);
+            PhotonView.Get(enemyHealth.gameObject).RPC("TakeDamage", RpcTarget.All, damage);
         }
     }
 

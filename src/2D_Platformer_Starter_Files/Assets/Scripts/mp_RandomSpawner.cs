@@ -18,7 +18,7 @@ public class mp_RandomSpawner : MonoBehaviour
     void Update() {
 
         if (cooldown > spawnCooldown) {
-            if (GameObject.FindGameObjectsWithTag("Collectible").Length <= 5) {
+            if (PhotonNetwork.IsMasterClient && GameObject.FindGameObjectsWithTag("Collectible").Length <= 5) {
                 Spawn();
             }
             cooldown =0;
