@@ -10,9 +10,7 @@ private PhotonView view;
 
     private void Update() {
 
-        GameObject[] arr = GameObject.FindGameObjectsWithTag("Player");
-
-        foreach (GameObject singlePlayer in arr) {
+        foreach (GameObject singlePlayer in GameObject.FindGameObjectsWithTag("Player")) {
             if (PhotonView.Get(singlePlayer).IsMine) {
                 gameObject.transform.position = new Vector3(singlePlayer.transform.position.x, singlePlayer.transform.position.y, transform.position.z);
                 break;
