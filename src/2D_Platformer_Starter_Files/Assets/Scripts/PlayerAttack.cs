@@ -156,16 +156,16 @@ public class PlayerAttack : MonoBehaviour
             }
         }
 
-        private void playSound(int test) {
-            if (test == 1)
+        private void playSound(int attackNumber) {
+            if (attackNumber == 1)
             {
                 attack1.Play();
             }
-            else if (test == 2)
+            else if (attackNumber == 2)
             {
                 attack2.Play();
             }
-            else if (test == 3)
+            else if (attackNumber == 3)
             {
                 attack3.Play();
             }
